@@ -231,6 +231,18 @@ public class ExperienceLauncher : MonoBehaviour
                 experience.enabled = active;
     }
 
+    private void OnEnable()
+    {
+        BackButtonManager.Instance.OnBackButtonClicked += HandleBackButton;
+        BackButtonManager.Instance.OnTouchBackButtonClicked += HandleBackButton;
+    }
+
+    private void OnDisable()
+    {
+        BackButtonManager.Instance.OnBackButtonClicked -= HandleBackButton;
+        BackButtonManager.Instance.OnTouchBackButtonClicked -= HandleBackButton;
+    }
+
     // Use this for initialization
     void Start()
     {
