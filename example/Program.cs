@@ -27,7 +27,6 @@ public static class Program
 
     static void Run(string line)
     {
-        DisplayManager displayManager = UnityEngine.Object.FindObjectOfType<DisplayManager>();
         switch (line)
         {
             case "": return;
@@ -37,9 +36,9 @@ public static class Program
             case "headset off": OVRPlugin.userPresent = false; return;
             case "pause": EngineLoop.Pause(true); return;
             case "resume": EngineLoop.Pause(false); return;
-            case "foveation": displayManager.CycleFoveationLevel(); return;
-            case "frequency": displayManager.CycleDisplayFrequency(); return;
-            case "highest": displayManager.SetDisplayToHighest(); return;
+            case "foveation": UnityEngine.Object.FindObjectOfType<DisplayManager>().CycleFoveationLevel(); return;
+            case "frequency": UnityEngine.Object.FindObjectOfType<DisplayManager>().CycleDisplayFrequency(); return;
+            case "highest": UnityEngine.Object.FindObjectOfType<DisplayManager>().SetDisplayToHighest(); return;
             case "experiences on": ExperienceLauncher.Instance.SetExperiencesActive(true); return;
             case "experiences off": ExperienceLauncher.Instance.SetExperiencesActive(false); return;
             case "show": Show(); return;

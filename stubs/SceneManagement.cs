@@ -42,7 +42,7 @@ namespace UnityEngine.SceneManagement
             loaded.Add(sceneName);
             if (activeScene == null)
                 activeScene = sceneName;
-            foreach (GameObject gameObject in EngineLoop.objects.Where(o => o.scene.name == sceneName).ToArray())
+            foreach (GameObject gameObject in EngineLoop.objects.Where(o => o.scene.name == sceneName && o.transform.parent == null).ToArray())
                 gameObject.Refresh();
         }
 
