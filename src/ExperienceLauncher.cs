@@ -137,9 +137,10 @@ public class ExperienceLauncher : MonoBehaviour
         if (OnExperienceLaunched != null)
             OnExperienceLaunched.Invoke(experienceData);
 
-        // Null and panel data stop here: no fade, no history entry, and nothing is recorded as
-        // played.
-        if (experienceData == null || experienceData.experienceType == ExperienceData.ExperienceType.Panel)
+        // Null, panel and None data stop here: no fade, no transition events, no history entry,
+        // and nothing is recorded as played.
+        if (experienceData == null || experienceData.experienceType == ExperienceData.ExperienceType.Panel
+            || experienceData.experienceType == ExperienceData.ExperienceType.None)
             yield break;
 
         if(OnExperienceTransitionBegin != null)
@@ -192,6 +193,8 @@ public class ExperienceLauncher : MonoBehaviour
     /// <returns>The to main.</returns>
     public IEnumerator ReturnToMain()
     {
+        // Set for the whole switch so a second back press or a launch during the fade is rejected.
+        isTransitioning = true;
         // The current experience is cleared only after the switch, since UnloadScenes needs it to
         // unload the scene being left.
         yield return StartCoroutine(LaunchMainScene());
@@ -199,6 +202,7 @@ public class ExperienceLauncher : MonoBehaviour
         if (OnExperienceLaunched != null)
             OnExperienceLaunched.Invoke(null);
         currentExperience = null;
+        isTransitioning = false;
     }
 
     /// <summary>

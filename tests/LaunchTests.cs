@@ -137,6 +137,16 @@ public class LaunchTests : WorldTest
         Assert.Equal(ExperienceLauncher.ExperienceMode.Photo, Launcher.mode);
         Assert.True(IsLoaded(World.PhotoScene));
         Assert.False(IsLoaded(World.MainScene));
+
+        World.Setup();
+        Launch(World.Suite);
+        World.Click(OVRInput.Button.Back);
+        World.Wait(0.5f);
+        World.Pointed(World.Photo.name).OnSelected.Invoke();
+        World.Wait(5f);
+        Assert.Equal(ExperienceLauncher.ExperienceMode.Main, Launcher.mode);
+        Assert.True(IsLoaded(World.MainScene));
+        Assert.False(IsLoaded(World.PhotoScene));
     }
 
     [Fact]
