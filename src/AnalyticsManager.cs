@@ -217,7 +217,7 @@ public class AnalyticsManager : MonoBehaviour
     {
         // Format data from experience play times
         Dictionary<string, object> data = new Dictionary<string, object>();
-        data.Add("Oculus ID", oculusUserID.ToString());
+        data.Add("Oculus ID", oculusUserID);
         data.Add("Sess Num", sessionNumber);
         data.Add("Sess Start", utcDateTimeAtStart.ToString());
 
@@ -245,7 +245,7 @@ public class AnalyticsManager : MonoBehaviour
         }
 
         // Wait for Oculus ID to be received, otherwise there will be a missing data point
-        if (string.IsNullOrEmpty(oculusUserID.ToString()))
+        if (string.IsNullOrEmpty(oculusUserID))
         {
             VirtualMadisonUtilities.DebugLog("Sending event once Oculus ID is acquired");
             StartCoroutine(AwaitIDAndSend(eventName, data));
@@ -290,9 +290,9 @@ public class AnalyticsManager : MonoBehaviour
             }
             yield return new WaitForSeconds(0.1f);
         }
-        VirtualMadisonUtilities.DebugLog("Setting Oculus ID to: " + oculusUserID.ToString());
+        VirtualMadisonUtilities.DebugLog("Setting Oculus ID to: " + oculusUserID);
         // After a timeout this can still be empty.
-        data["Oculus ID"] = oculusUserID.ToString();
+        data["Oculus ID"] = oculusUserID;
         SubmitAnalyticsEvent(eventName, data);
         yield return null;
     }
